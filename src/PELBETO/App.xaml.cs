@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace PELBETO
+{
+    /// <summary>
+    /// Логика взаимодействия для App.xaml
+    /// </summary>
+    public partial class App : System.Windows.Application
+    {
+    }
+}
