@@ -40,6 +40,7 @@ namespace FileSorter
                 EnableRaisingEvents = false
             };
             _watcher.Created += OnFileCreated;
+            _watcher.Renamed += OnFileCreated;
         }
 
         private void OnFileCreated(object sender, FileSystemEventArgs e)
