@@ -57,8 +57,7 @@ namespace FileSorter
 
         private void SortNow_Click(object sender, RoutedEventArgs e)
         {
-            string[] files = Directory.GetFiles(_downloadsPath);
-            foreach (var file in files) SortFile(file);
+            foreach (var file in Directory.GetFiles(_downloadsPath)) SortFile(file);
 			MessageBox.Show("Done!", "Done!", MessageBoxButton.OK, MessageBoxImage.Information);
         }
 
